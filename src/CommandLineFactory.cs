@@ -11,7 +11,7 @@ namespace com.valrelin.framework.execute.di
             string executable = parameters[0];
             if (executable.Trim().Equals("local"))
             {
-                return new GoGlobalCommandLine(parameters);
+                return new LocalCommandLine(parameters);
             }
             else if (executable.Trim().Equals("goglobal"))
             {

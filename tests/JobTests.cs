@@ -51,6 +51,13 @@ public class JobTests
     }
 
     [Fact]
+    public void LocalStartsProwinFromStartupDlc()
+    {
+        string ini = WriteIni(Path.Combine(Stubs, "dlc"));
+        Assert.Equal(Expected(ini), Run("local", "app.pf", ini, "start.p", "x"));
+    }
+
+    [Fact]
     public void LinkFormGivesTheSameStart()
     {
         string ini = WriteIni(Path.Combine(Stubs, "dlc"));

@@ -18,8 +18,12 @@ public class RuleTests
     }
 
     [Fact]
-    public void CreateGivesNullForUnknownMode()
+    public void CreateDispatchesOnMode()
     {
+        string ini = JobTests.WriteIni("/opt/dlc");
+        Assert.IsType<LocalCommandLine>(CommandLineFactory.create(new[] { "local", "a", ini, "c", "d" }));
+        Assert.IsType<GoGlobalCommandLine>(CommandLineFactory.create(new[] { "goglobal", "a", ini, "c", "d" }));
+        Assert.IsType<TerminalServerCommandLine>(CommandLineFactory.create(new[] { "ts", "s", "1", "a", "b", "c", "d", "e" }));
         Assert.Null(CommandLineFactory.create(new[] { "other", "a", "b", "c", "d" }));
     }
 
