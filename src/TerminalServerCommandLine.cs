@@ -132,7 +132,7 @@ namespace com.valrelin.framework.execute.di
         {
             get
             {
-                return "mstsc.exe ";
+                return "mstsc.exe";
             }
         }
 

@@ -75,6 +75,30 @@ public class JobTests
     }
 
     [Fact]
+    public void TerminalServerStartsMstscWithRdpFile()
+    {
+        string[] output = Run("ts", "srv01", "3389", "prog", "app.pf", "app.ini", "start.p", "x").Split('\n');
+        Assert.StartsWith(Path.GetTempPath(), output[0]);
+        Assert.EndsWith(".rdp", output[0]);
+        Assert.Contains("full address:s:srv01", output);
+        Assert.Contains("server port:i:3389", output);
+        Assert.Contains("remoteapplicationprogram:s:||prog", output);
+        Assert.Contains("remoteapplicationcmdline:s: -pf \"app.pf\" -ininame \"app.ini\" -p \"start.p\" -param \"x\"", output);
+    }
+
+    [Fact]
+    public void TerminalServerElevenArgumentsFillGateway()
+    {
+        var commandLine = new TerminalServerCommandLine(new[] { "ts", "lb", "gw", "ws", "srv02", "3390", "prog", "app.pf", "app.ini", "start.p", "x" });
+        string[] rdp = File.ReadAllLines(commandLine.Arguments.Trim('"'));
+        Assert.Contains("gatewayhostname:s:gw", rdp);
+        Assert.Contains("workspace id:s::ws", rdp);
+        Assert.Contains("loadbalanceinfo: s:lb", rdp);
+        Assert.Contains("full address:s:srv02", rdp);
+        Assert.Contains("server port:i:3390", rdp);
+    }
+
+    [Fact]
     public void DecodesBase64OfUtf8Text()
     {
         Assert.Equal("ação=1", CommandLineFactory.buildParamBASE64Decoder(Convert.ToBase64String(Encoding.UTF8.GetBytes("ação=1"))));
