@@ -76,6 +76,11 @@ namespace com.valrelin.framework.execute.di
             string path = "";
             bool startup = false;
 
+            if (iniPath.Trim().Replace(@"\", "/").StartsWith("//"))
+            {
+                Message.showError("Parâmetros informados estão incorretos! (INI em compartilhamento remoto) \nContate o administrador do ambiente.");
+            }
+
             foreach (string line in System.IO.File.ReadAllLines(@iniPath))
             {
                 if (line.Trim().IndexOf(";") != 0)

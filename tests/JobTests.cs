@@ -62,6 +62,8 @@ public class JobTests
     {
         string ini = WriteIni(Path.Combine(Stubs, "dlc"));
         Assert.Equal(Expected(ini), Run("fenratro://goglobal%20'app.pf'%20'" + ini + "'%20'start.p'%20'x'/"));
+        // "//tmp/..." names a remote share on Windows; here it reaches the same local INI, and must start nothing.
+        Assert.Equal("", Run("fenratro://goglobal%20'app.pf'%20'/" + ini + "'%20'start.p'%20'x'/"));
     }
 
     [Fact]
