@@ -1,4 +1,3 @@
-using Microsoft.Win32;
 using System;
 using System.IO;
 using System.Text;
@@ -81,7 +80,7 @@ namespace com.valrelin.framework.execute.di
                 Message.showError("Parâmetros informados estão incorretos! (INI em compartilhamento remoto) \nContate o administrador do ambiente.");
             }
 
-            foreach (string line in System.IO.File.ReadAllLines(@iniPath))
+            foreach (string line in File.ReadAllLines(iniPath))
             {
                 if (line.Trim().IndexOf(";") != 0)
                 {

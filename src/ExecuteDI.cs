@@ -16,7 +16,7 @@ namespace com.valrelin.framework.execute.di
                 {
                     args[0] = args[0].Substring(PROTOCOLO.Length);
                 }
-                String[] parameters;
+                string[] parameters;
                 if (args[0].IndexOf("%20") > -1)
                 {
                     parameters = CommandLineFactory.SplitArguments(Uri.UnescapeDataString(args[0].Replace("%20'", "+").Replace("%22", "'").Replace("%20", " ")));
@@ -38,7 +38,7 @@ namespace com.valrelin.framework.execute.di
                 var strArgument = commandLine.Arguments.Replace("/\"", "\"");
                 if (args[0].IndexOf("prowin") > 0)
                 {
-                    if (System.IO.File.Exists(command))
+                    if (File.Exists(command))
                     {
                         Process.Start(command, strArgument);
                     }
@@ -49,7 +49,7 @@ namespace com.valrelin.framework.execute.di
                 }
                 else
                 {
-                    if (System.IO.File.Exists(command))
+                    if (File.Exists(command))
                     {
                         Process.Start(command, strArgument);
                     }
