@@ -57,8 +57,7 @@ namespace com.valrelin.framework.execute.di
                 this.param = parameters[7];
             }
 
-            StringBuilder builder = new StringBuilder();
-            String rdpContent = builder
+            string rdpContent = new StringBuilder()
             .Append("redirectclipboard:i:1")
             .AppendLine()
             .Append("redirectcomports:i:1")
